@@ -1,0 +1,11 @@
+namespace GooglePlayGames.BasicApi
+{
+    public class CommonTypesUtil
+    {
+        public static bool StatusIsSuccess(ResponseStatus status)
+        {
+            // Only positive status values count as success. Zero and negative values are failures.
+            return status > 0;
+        }
+    }
+}
