@@ -70,6 +70,7 @@ public class AudioManager : MonoBehaviour {
         EventManager.Instance.AddListener<GameEventType.ScoreIncreasedEvent>(OnScoreIncreased);
         EventManager.Instance.AddListener<GameEventType.EarnedExtraLife>(OnEarnedExtraLife);
         EventManager.Instance.AddListener<GameEventType.CompletedLoopEvent>(OnCompletedLoop);
+        EventManager.Instance.AddListener<GameEventType.NewHighScoreReachedEvent>(e => playHighScoreEffect());
     }
     void Awake() {
         if (instanceRef == null) {

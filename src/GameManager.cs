@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityStandardAssets;
 using UnityStandardAssets.ImageEffects;
 
@@ -131,6 +132,17 @@ public class GameManager : MonoBehaviour
 	{
 		obstacleManager.enabled 	= false;
 		pickupManager.enabled  		= false;
+		// The tutorial run shows no menu: it ends, and the main menu comes back for a normal run.
+		if (tutorialMode)
+		{
+			Invoke("endTutorial", 2f);
+		}
+	}
+
+	private void endTutorial()
+	{
+		tutorialFinished();
+		SceneManager.LoadScene(0);
 	}
 
 	/// <summary>

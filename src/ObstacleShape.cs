@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// One shape of the pooled obstacle: Obstacle enables the one in use and switches its collider.
+/// </summary>
+public abstract class ObstacleShape : MonoBehaviour
+{
+    public Sprite shapeSprite;
+
+    protected abstract Collider2D shapeCollider();
+
+    // Obstacle.spawn takes the collider to be on once the shape is switched on.
+    void OnEnable()
+    {
+        shapeCollider().enabled = true;
+        if (shapeSprite)
+        {
+            GetComponent<SpriteRenderer>().sprite = shapeSprite;
+        }
+    }
+
+    public void EnableCollider(bool enable)
+    {
+        shapeCollider().enabled = enable;
+    }
+
+    public void DisableObstacleType()
+    {
+        enabled = false;
+        EnableCollider(false);
+    }
+}

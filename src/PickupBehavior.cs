@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class PickupBehavior : MonoBehaviour
+{
+    public abstract void ApplyEffect();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SpriteManager : GenericSingleton<SpriteManager>
+{
+    public Sprite NoAdsUniversal;
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class TubeObstacle : ObstacleShape
+{
+    // The box shares the obstacle's BoxCollider2D with the other box shapes, so it sets its size.
+    protected override Collider2D shapeCollider()
+    {
+        BoxCollider2D box = GetComponent<BoxCollider2D>();
+        box.size = new Vector2(1.08f, 3.8f);
+        return box;
+    }
+}
