@@ -34,11 +34,19 @@ namespace UnityEngine
         /// <summary>What the messages threw: the engine logs it and goes on, as Unity does.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
-        /// <summary>Registers the scene builder for SceneManager.LoadScene(0) and loads it now.</summary>
+        /// <summary>
+        /// Starts the app: registers the scene builder for SceneManager.LoadScene(0), loads it, and
+        /// tells every object that the app has focus and is not paused.
+        /// </summary>
         public static void LoadScene(Action builder)
         {
             sceneBuilder = builder;
             Load();
+            foreach (GameObject go in objects.ToArray())
+            {
+                SendToObject(go, "OnApplicationFocus", true);
+                SendToObject(go, "OnApplicationPause", false);
+            }
         }
 
         /// <summary>Destroys every object, persistent ones too, and puts the clock back.</summary>
