@@ -56,7 +56,7 @@ public static class Program
         for (int frame = 0; frame < 60 * 180; frame++)
         {
             Player player = GameObject.Find("Player").GetComponent<Player>();
-            Input.touchHeld = !player.playerDied && frame > 60 && (frame / 40) % 3 != 2;
+            Input.touchHeld = !player.playerDied && frame > 60 && WantsToHold(player);
             Frame();
             if (GameObject.Find("ReviveDialog") is GameObject revive)
             {
@@ -97,6 +97,22 @@ public static class Program
         }
     }
 
+    // As a player would: speed on toward the next white obstacle below and ahead, let go near it.
+    static bool WantsToHold(Player player)
+    {
+        float nearest = 360f;
+        foreach (GameObject o in PoolManager.obstaclePool.objects)
+        {
+            Vector3 pos = o.transform.position;
+            if (o.activeSelf && !o.GetComponent<Obstacle>().isSuperBlack && pos.magnitude < player.playerDistance)
+            {
+                float ahead = (Mathf.Atan2(pos.x, pos.y) * Mathf.Rad2Deg - player.playerAngle + 720f) % 360f;
+                nearest = Mathf.Min(nearest, ahead);
+            }
+        }
+        return nearest > 10f;
+    }
+
     static void On<T>(Func<T, string> describe) where T : GameEventType.GameEvent
     {
         EventManager.Instance.AddListener<T>(e =>
@@ -119,7 +135,7 @@ public static class Program
         On<GameEventType.GameStartedEvent>(e => "run started" + (GameManager.tutorialModeOn() ? " (tutorial)" : ""));
         On<GameEventType.ScoreIncreasedEvent>(e => "+" + e.points + (e.blackExplosion ? " black" : "") + (e.extraPoints ? " bonus" : "") + ", score " + Player().getScore());
         On<GameEventType.AddedComboEvent>(e => e.jumpCombo > 1 ? "combo: " + GameObject.Find("JumpComboText").GetComponent<TextMeshProUGUI>().text : null);
-        On<GameEventType.CompletedLoopEvent>(e => "loop completed: multiplier " + GameObject.Find("MultiplierText").GetComponent<TextMeshProUGUI>().text);
+        On<GameEventType.CompletedLoopEvent>(e => "loop completed: multiplier x" + e.scoreMultiplier);
         On<GameEventType.NewLevelReached>(e => "level " + e.levelNumber);
         On<GameEventType.PowerupCollectedEvent>(e => "power-up: " + e.type);
         On<GameEventType.NewHighScoreReachedEvent>(e => "new best score");

@@ -100,7 +100,9 @@ public static class SceneBuilder
         GameObject innerCircle = Make("InnerCircle", null, typeof(SpriteRenderer), typeof(InnerCircleLogic));
         GameObject redCircle = Make("InnerCircleRed", null, typeof(SpriteRenderer), typeof(InnerCircleRedLogic));
         redCircle.GetComponent<InnerCircleRedLogic>().InnerCircle = innerCircle;
-        Make("BackgroundPlayerBall", null, typeof(Rigidbody2D), typeof(TrailRenderer), typeof(SpriteRenderer), typeof(BackgroundPlayerBall));
+        // Big enough to reach into view from where it is put, 2 units past the menu view's edge.
+        Make("BackgroundPlayerBall", null, typeof(Rigidbody2D), typeof(TrailRenderer), typeof(SpriteRenderer), typeof(BackgroundPlayerBall))
+            .transform.localScale = Vector3.one * 5f;
         for (int i = 0; i < 5; i++)
         {
             Make("Bokeh", null, typeof(SpriteRenderer), typeof(Bokeh));
@@ -126,7 +128,7 @@ public static class SceneBuilder
         colors.light = Make("BackgroundLight", background, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
         colors.backgroundLightGradientObject = colors.light.gameObject;
         colors.GameOverPanelBG = menu.GameOverPanelBG;
-        colors.MainMenuColor = new Color(0.2f, 0.2f, 0.25f);
+        colors.MainMenuColor = backgroundColors[0];
         colors.BackgroundColors = backgroundColors;
         colors.LightGradientColors = backgroundColors;
 

@@ -30,7 +30,6 @@ public class ReviveDialog : MonoBehaviour
 
 	public void SkullClicked()
 	{
-		gameObject.SetActive(false);
 		EventManager.Instance.TriggerEvent(new GameEventType.OptedOut());
 		endRun();
 	}
@@ -42,6 +41,7 @@ public class ReviveDialog : MonoBehaviour
 
 	void endRun()
 	{
+		gameObject.SetActive(false);
 		EventManager.Instance.TriggerEvent(new GameEventType.PlayerDiedEvent(false, true, false));
 	}
 }

@@ -29,8 +29,6 @@ public abstract class GameTest : IDisposable
         PlayerPrefs.FilePath = prefs;
         UnityEngine.Random.InitState(7);
         HeyzapAds.Reset();
-        HZIncentivizedAd.Reset();
-        HZInterstitialAd.Reset();
         NoodleNewsClient.Reset();
         UnityPurchasing.Reset();
         Environment.SetEnvironmentVariable("DEVICE_RATING", null);
