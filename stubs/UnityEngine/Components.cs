@@ -58,8 +58,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger = true;
-
         internal virtual float WorldRadius()
         {
             return 0f;
@@ -262,7 +260,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float pitch = 1f;
-        public float volume = 1f;
         public bool isPlaying { get; private set; }
         public List<AudioClip> played = new List<AudioClip>();
 

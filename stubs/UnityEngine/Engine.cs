@@ -105,7 +105,7 @@ namespace UnityEngine
                     Call(i.owner, FindMethod(i.owner.GetType(), i.method, 0), null);
                 }
             }
-            ResumeWaiting(c => c.waitingFor == null || (c.waitingFor is WaitForSeconds && c.resumeAt <= Time.time));
+            ResumeWaiting(c => c.waitingFor == null);
 
             Broadcast("LateUpdate");
             ParticleSystem.Tick();
@@ -486,10 +486,6 @@ namespace UnityEngine
             if (more)
             {
                 co.waitingFor = co.routine.Current;
-                if (co.waitingFor is WaitForSeconds w)
-                {
-                    co.resumeAt = Time.time + w.seconds;
-                }
                 coroutines.Add(co);
             }
         }
@@ -532,8 +528,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends a message with one argument (or none) to every script on the object.</summary>
-        public static void SendToObject(GameObject go, string message, object argument)
+        // Sends a message with one argument (or none) to every script on the object.
+        static void SendToObject(GameObject go, string message, object argument)
         {
             foreach (Component c in go.components.ToArray())
             {
@@ -578,8 +574,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static int frameCount { get; private set; }
+        static int frameCount;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
 
@@ -589,13 +584,12 @@ namespace UnityEngine
             deltaTime = dt * timeScale;
             smoothDeltaTime = frameCount == 0 ? deltaTime : smoothDeltaTime + (deltaTime - smoothDeltaTime) * 0.2f;
             time += deltaTime;
-            unscaledTime += dt;
             frameCount++;
         }
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = smoothDeltaTime = time = unscaledTime = 0f;
+            deltaTime = unscaledDeltaTime = smoothDeltaTime = time = 0f;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;

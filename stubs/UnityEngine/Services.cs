@@ -97,17 +97,6 @@ namespace UnityEngine
             Set(key, value.Replace('\n', ' '));
         }
 
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         public static void Save()
         {
             var lines = new List<string>();
@@ -124,17 +113,14 @@ namespace UnityEngine
         None,
         A,
         Q,
-        Escape,
-        Space
+        Escape
     }
 
     public enum TouchPhase
     {
         Began,
-        Moved,
         Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public struct Touch
@@ -214,9 +200,7 @@ namespace UnityEngine
     public enum SystemLanguage
     {
         English,
-        German,
-        French,
-        Spanish
+        German
     }
 
     public static class Application
@@ -225,47 +209,30 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static int targetFrameRate = -1;
         public static bool isEditor { get { return false; } }
-        public static bool quitRequested;
 
         public static string persistentDataPath
         {
             get { return Path.GetDirectoryName(Path.GetFullPath(PlayerPrefs.FilePath)); }
-        }
-
-        public static void Quit()
-        {
-            quitRequested = true;
-            Debug.Log("Application.Quit");
         }
     }
 
     public enum AndroidActivityIndicatorStyle
     {
         DontShow = -1,
-        Large = 0,
-        InversedLarge = 1,
-        Small = 2,
-        InversedSmall = 3
+        Large = 0
     }
 
     public static class Handheld
     {
         public static AndroidActivityIndicatorStyle activityIndicatorStyle = AndroidActivityIndicatorStyle.DontShow;
-        public static bool activityIndicatorShown;
 
         public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style)
         {
             activityIndicatorStyle = style;
         }
 
-        public static void StartActivityIndicator()
-        {
-            activityIndicatorShown = true;
-        }
-
         public static void StopActivityIndicator()
         {
-            activityIndicatorShown = false;
         }
     }
 
@@ -283,7 +250,6 @@ namespace UnityEngine
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -292,7 +258,6 @@ namespace UnityEngine
         class LocalUser : ILocalUser
         {
             public bool authenticated { get; private set; }
-            public string userName { get { return "Player"; } }
 
             public void Authenticate(Action<bool> callback)
             {

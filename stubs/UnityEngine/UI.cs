@@ -23,9 +23,7 @@ namespace TMPro
 {
     public enum TextAlignmentOptions
     {
-        Left,
-        Center,
-        Right
+        Center
     }
 
     public class TextMeshProUGUI : MonoBehaviour
