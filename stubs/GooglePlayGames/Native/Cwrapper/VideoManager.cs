@@ -21,7 +21,6 @@ namespace GooglePlayGames.Native.Cwrapper
             public IntPtr CapabilitiesPtr;
         }
 
-        static readonly object gate = new object();
         static readonly Dictionary<long, object> handles = new Dictionary<long, object>();
         static long nextHandle = 0;
 
@@ -32,67 +31,40 @@ namespace GooglePlayGames.Native.Cwrapper
         public static IntPtr MakeCaptureCapabilitiesResponse(CommonErrorStatus.ResponseStatus status,
             bool camera, bool mic, bool writeStorage)
         {
-            lock (gate)
-            {
-                Capabilities capabilities = new Capabilities { Camera = camera, Mic = mic, WriteStorage = writeStorage };
-                Response response = new Response { Status = status, CapabilitiesPtr = Add(capabilities) };
-                return Add(response);
-            }
+            Capabilities capabilities = new Capabilities { Camera = camera, Mic = mic, WriteStorage = writeStorage };
+            Response response = new Response { Status = status, CapabilitiesPtr = Add(capabilities) };
+            return Add(response);
         }
 
         /// <summary>True while the handle has been made and not yet disposed.</summary>
         public static bool IsLive(IntPtr handle)
         {
-            lock (gate)
-            {
-                return handles.ContainsKey(handle.ToInt64());
-            }
+            return handles.ContainsKey(handle.ToInt64());
         }
 
         public static void VideoManager_GetCaptureCapabilitiesResponse_Dispose(HandleRef self)
         {
-            lock (gate)
-            {
-                Response response = Get<Response>(self.Handle);
-                handles.Remove(response.CapabilitiesPtr.ToInt64());
-                handles.Remove(self.Handle.ToInt64());
-            }
+            Response response = Get<Response>(self.Handle);
+            handles.Remove(response.CapabilitiesPtr.ToInt64());
+            handles.Remove(self.Handle.ToInt64());
         }
 
         public static CommonErrorStatus.ResponseStatus VideoManager_GetCaptureCapabilitiesResponse_GetStatus(HandleRef self)
         {
-            lock (gate)
-            {
-                return Get<Response>(self.Handle).Status;
-            }
+            return Get<Response>(self.Handle).Status;
         }
 
         public static IntPtr VideoManager_GetCaptureCapabilitiesResponse_GetVideocapabilities(HandleRef self)
         {
-            lock (gate)
-            {
-                return Get<Response>(self.Handle).CapabilitiesPtr;
-            }
+            return Get<Response>(self.Handle).CapabilitiesPtr;
         }
 
         internal static void ReadCapabilities(IntPtr handle, out bool camera, out bool mic, out bool writeStorage)
         {
-            lock (gate)
-            {
-                Capabilities capabilities = Get<Capabilities>(handle);
-                camera = capabilities.Camera;
-                mic = capabilities.Mic;
-                writeStorage = capabilities.WriteStorage;
-            }
-        }
-
-        // Forgets every handle (tests use it between runs).
-        public static void Reset()
-        {
-            lock (gate)
-            {
-                handles.Clear();
-            }
+            Capabilities capabilities = Get<Capabilities>(handle);
+            camera = capabilities.Camera;
+            mic = capabilities.Mic;
+            writeStorage = capabilities.WriteStorage;
         }
 
         static IntPtr Add(object entry)

@@ -14,11 +14,6 @@ namespace GooglePlayGames.Native.PInvoke
             selfPointer = new HandleRef(this, pointer);
         }
 
-        public bool IsDisposed()
-        {
-            return disposed;
-        }
-
         protected HandleRef SelfPtr()
         {
             if (disposed)
