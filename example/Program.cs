@@ -11,6 +11,7 @@ using UnityEngine;
 public static class Program
 {
     static EventManager listening;
+    static int offers;
 
     public static int Main(string[] args)
     {
@@ -26,7 +27,7 @@ public static class Program
             Frames(60);
             Console.WriteLine("== run " + run + ": play tapped");
             GameObject.Find("MainMenu").GetComponent<MainMenuLogic>().PlayClicked();
-            Play(run);
+            Play();
         }
         Console.WriteLine("== done: " + Engine.Exceptions.Count + " script errors");
         return Engine.Exceptions.Count == 0 ? 0 : 1;
@@ -51,7 +52,7 @@ public static class Program
     }
 
     // Plays until the run is over: the game-over menu is up (then restart), or the main menu is back.
-    static void Play(int run)
+    static void Play()
     {
         for (int frame = 0; frame < 60 * 180; frame++)
         {
@@ -60,7 +61,7 @@ public static class Program
             Frame();
             if (GameObject.Find("ReviveDialog") is GameObject revive)
             {
-                bool video = run % 2 == 1;
+                bool video = offers++ % 2 == 0;
                 Console.WriteLine("revive offered: the player chooses " + (video ? "the video" : "the skull"));
                 if (video)
                 {
