@@ -5,18 +5,12 @@ using UnityEngine;
 /// </summary>
 public abstract class ObstacleShape : MonoBehaviour
 {
-    public Sprite shapeSprite;
-
     protected abstract Collider2D shapeCollider();
 
     // Obstacle.spawn takes the collider to be on once the shape is switched on.
     void OnEnable()
     {
         shapeCollider().enabled = true;
-        if (shapeSprite)
-        {
-            GetComponent<SpriteRenderer>().sprite = shapeSprite;
-        }
     }
 
     public void EnableCollider(bool enable)

@@ -393,7 +393,7 @@ namespace UnityEngine
             }
         }
 
-        internal static GameObject Clone(GameObject source, Dictionary<Object, Object> map, Vector3? position = null, Quaternion? rotation = null)
+        internal static GameObject Clone(GameObject source, Dictionary<Object, Object> map)
         {
             bool wasLoading = loading;
             loading = true;
@@ -404,11 +404,6 @@ namespace UnityEngine
                 {
                     Remap(c, map);
                 }
-            }
-            if (position.HasValue)
-            {
-                copy.transform.position = position.Value;
-                copy.transform.rotation = rotation.Value;
             }
             loading = wasLoading;
             if (copy.activeInHierarchy)

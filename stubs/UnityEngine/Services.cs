@@ -199,8 +199,7 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        English,
-        German
+        English
     }
 
     public static class Application
