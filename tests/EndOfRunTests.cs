@@ -6,7 +6,10 @@ using UnityEngine.Purchasing;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-/// <summary>One test a job of a run's end (JOBS.md 6, 7, 8, 9, 12, 14, 15, 16, 17), through the start's scene.</summary>
+/// <summary>
+/// One test a job of a run's end, through the start's scene: the game-over menu, revive, ads,
+/// remove ads, the tutorial, sharing, achievements, the ad test suite and the device rating.
+/// </summary>
 public class EndOfRunTests : GameTest
 {
     /// <summary>A store that is paid: only a test may put one in.</summary>

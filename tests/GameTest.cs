@@ -126,14 +126,14 @@ public abstract class GameTest : IDisposable
         return condition();
     }
 
-    /// <summary>Puts a white (or black) obstacle of the pool where the player is, as ObstacleManager spawns one.</summary>
-    protected static Obstacle SpawnAtPlayer(bool black = false, Vector3? offset = null)
+    /// <summary>Puts a white (or black) obstacle of the pool where the player is, as ObstacleManager spawns one (faded in, or not).</summary>
+    protected static Obstacle SpawnAtPlayer(bool black = false, Vector3? offset = null, bool faded = false)
     {
         GameObject obj;
         Vector3 pos = Player.transform.position + (offset ?? Vector3.zero);
         Assert.True(PoolManager.obstaclePool.TryGetNextObject(pos, Quaternion.identity, out obj, true));
         Obstacle obs = obj.GetComponent<Obstacle>();
-        obs.spawn(new SpawnParam { pos = pos, superBlack = black, type = SpawnParam.ObstacleType.CIRCLE }, false);
+        obs.spawn(new SpawnParam { pos = pos, superBlack = black, type = SpawnParam.ObstacleType.CIRCLE }, faded);
         return obs;
     }
 

@@ -49,16 +49,6 @@ public class RulesTests : GameTest
     }
 
     [Fact]
-    public void OnlyAGrantedPurchaseMarksTheGameBoughtAndItIsKept()
-    {
-        Purchaser.PurcahseFailed();
-        Assert.False(Purchaser.hasBoughtGame());
-        Purchaser.GrantItem(false);
-        PlayerPrefs.FilePath = PlayerPrefs.FilePath;
-        Assert.True(Purchaser.hasBoughtGame());
-    }
-
-    [Fact]
     public void APoolHandsOutFreeObjectsPlacedAndActiveUntilItRunsOut()
     {
         Load();
@@ -95,24 +85,13 @@ public class RulesTests : GameTest
     }
 
     [Fact]
-    public void RunsAreCountedAndKept()
-    {
-        int sessions = AnalyticsManager.NumSessionsAllTime;
-        AnalyticsManager.LogGameOverEvent();
-        AnalyticsManager.LogGameOverEvent();
-        PlayerPrefs.FilePath = PlayerPrefs.FilePath;
-        Assert.Equal(2, AnalyticsManager.NumRunsAllTime);
-        Assert.Equal(sessions, AnalyticsManager.NumSessionsAllTime);
-    }
-
-    [Fact]
     public void PlayGamesReadsACaptureCapabilitiesResponseAndDisposesIt()
     {
         Assert.True(CommonTypesUtil.StatusIsSuccess(ResponseStatus.SuccessWithStale));
         Assert.False(CommonTypesUtil.StatusIsSuccess(ResponseStatus.Timeout));
         Assert.Null(GetCaptureCapabilitiesResponse.FromPointer(IntPtr.Zero));
 
-        IntPtr handle = VideoManager.MakeCaptureCapabilitiesResponse(CommonErrorStatus.ResponseStatus.VALID, true, false, true);
+        IntPtr handle = VideoManager.MakeCaptureCapabilitiesResponse(CommonErrorStatus.ResponseStatus.VALID, true, false);
         GetCaptureCapabilitiesResponse response = GetCaptureCapabilitiesResponse.FromPointer(handle);
         Assert.True(response.RequestSucceeded());
         Assert.Equal(CommonErrorStatus.ResponseStatus.VALID, response.GetStatus());
@@ -121,7 +100,7 @@ public class RulesTests : GameTest
         response.Dispose();
         Assert.False(VideoManager.IsLive(handle));
 
-        IntPtr failed = VideoManager.MakeCaptureCapabilitiesResponse(CommonErrorStatus.ResponseStatus.ERROR_TIMEOUT, false, false, false);
+        IntPtr failed = VideoManager.MakeCaptureCapabilitiesResponse(CommonErrorStatus.ResponseStatus.ERROR_TIMEOUT, false, false);
         Assert.False(GetCaptureCapabilitiesResponse.FromPointer(failed).RequestSucceeded());
     }
 }

@@ -6,7 +6,10 @@ using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-/// <summary>One test a job of a run (JOBS.md 1, 2, 3, 4, 5, 10, 11, 13, 18), played through the start's scene.</summary>
+/// <summary>
+/// One test a job of a run, played through the start's scene: starting, steering, bouncing and
+/// scoring, black obstacles, death, power-ups, sound and music, levels, and feedback and decor.
+/// </summary>
 public class RunTests : GameTest
 {
     static T Get<T>(object o, string field)
@@ -42,14 +45,21 @@ public class RunTests : GameTest
         }, seconds);
     }
 
-    /// <summary>Collects a pickup of the pool, as the player touching it does.</summary>
-    static void Collect(Pickup.EffectType type)
+    /// <summary>
+    /// Grows a pickup of the pool away from the player, then puts it where the player is, so that the
+    /// player touching it collects it; with a black obstacle, still fading in, put there too.
+    /// </summary>
+    static Obstacle Collect(Pickup.EffectType type, bool withBlack = false)
     {
         GameObject obj;
-        Assert.True(PoolManager.pickupPool.TryGetNextObject(Player.transform.position + Vector3.one * 5f, Quaternion.identity, out obj, true));
+        Assert.True(PoolManager.pickupPool.TryGetNextObject(Vector3.one * 50f, Quaternion.identity, out obj, true));
         Pickup pickup = obj.GetComponent<Pickup>();
         pickup.type = type;
-        pickup.ApplyPickup();
+        Assert.True(RunUntil(pickup.isReady, 1f));
+        Obstacle black = withBlack ? SpawnAtPlayer(true, faded: true) : null;
+        obj.transform.position = Player.transform.position;
+        Assert.True(RunUntil(() => !obj.activeSelf, 0.1f));
+        return black;
     }
 
     [Fact]
@@ -224,9 +234,11 @@ public class RunTests : GameTest
         }[(int)type];
         Assert.False(on());
 
-        Collect(type);
+        Obstacle black = Collect(type, type == Pickup.EffectType.BlackHole);
 
         Assert.True(on());
+        // A black hole sucks in the black obstacle where it opened, for the multiplier's points.
+        Assert.True(black == null || RunUntil(() => !black.gameObject.activeSelf && p.getScore() == 1, 0.5f));
         Assert.Equal(type, Events<GameEventType.PowerupCollectedEvent>().Single().type);
         Assert.True(sound == null || Played(sound));
         Assert.True(Survive(() => !on(), 12f));

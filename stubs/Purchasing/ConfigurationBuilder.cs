@@ -34,7 +34,7 @@ namespace UnityEngine.Purchasing
         // No separate store IDs here: the store-specific ID is the product ID.
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new ProductDefinition(id, id, type));
+            products.Add(new ProductDefinition(id, id));
             return this;
         }
 

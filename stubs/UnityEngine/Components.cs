@@ -130,7 +130,6 @@ namespace UnityEngine
         public Material material
         {
             get { return ownMaterial ?? (ownMaterial = new Material()); }
-            set { ownMaterial = value; }
         }
 
         internal override void OnCloned()
@@ -142,7 +141,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 

@@ -49,14 +49,6 @@ namespace UnityEngine
             return name;
         }
 
-        public static void Destroy(Object o, float delay = 0f)
-        {
-            if (o)
-            {
-                Engine.pendingDestroy.Add(o);
-            }
-        }
-
         public static void DestroyImmediate(Object o)
         {
             Engine.DestroyNow(o);
@@ -125,8 +117,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public GameObject gameObject { get { return this; } }
 
         public bool activeSelf { get { return active; } }
 
@@ -229,11 +219,6 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public T[] GetComponents<T>()
-        {
-            return gameObject.GetComponents<T>();
-        }
-
         public bool CompareTag(string t)
         {
             return gameObject.tag == t;
@@ -332,7 +317,7 @@ namespace UnityEngine
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
 
-        public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
+        public Transform parent { get { return parentTransform; } }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 

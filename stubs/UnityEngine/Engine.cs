@@ -21,7 +21,6 @@ namespace UnityEngine
         }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly List<Object> pendingDestroy = new List<Object>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static bool loading;
@@ -56,7 +55,6 @@ namespace UnityEngine
             {
                 DestroyNow(go);
             }
-            pendingDestroy.Clear();
             invokes.Clear();
             coroutines.Clear();
             touching.Clear();
@@ -80,7 +78,8 @@ namespace UnityEngine
             Time.BeginFrame(deltaTime);
             Input.BeginFrame();
 
-            // Scripts enabled since the last frame start before its physics, as in the engine.
+            // Scripts enabled since the last frame, or during a fixed step, start before the next
+            // physics step or Update, as in the engine.
             StartPending();
             fixedTime += Time.deltaTime;
             int steps = 0;
@@ -88,6 +87,7 @@ namespace UnityEngine
             {
                 fixedTime -= Time.fixedDeltaTime;
                 FixedStep();
+                StartPending();
                 steps++;
             }
             if (steps == 10)
@@ -95,7 +95,6 @@ namespace UnityEngine
                 fixedTime = 0f;
             }
 
-            StartPending();
             Broadcast("Update");
 
             foreach (Invocation i in invokes.ToArray())
@@ -111,11 +110,6 @@ namespace UnityEngine
             ParticleSystem.Tick();
             CheckVisibility();
 
-            foreach (Object o in pendingDestroy.ToArray())
-            {
-                DestroyNow(o);
-            }
-            pendingDestroy.Clear();
             if (loadPending)
             {
                 loadPending = false;

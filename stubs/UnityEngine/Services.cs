@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's services: Debug, PlayerPrefs (kept in a file), Input and Screen
-// (set by the start or a test), Application, Handheld, ScreenCapture, and Social (a sign-in
+// Stand-in for the Unity engine's services: Debug, PlayerPrefs (kept in a file), Input (set by
+// the start or a test), Screen (a phone's, upright), Application, Handheld, ScreenCapture, and Social (a sign-in
 // service: a plain local user whose reported scores and achievements are kept and logged).
 using System;
 using System.Collections.Generic;
@@ -97,7 +97,7 @@ namespace UnityEngine
             Set(key, value.Replace('\n', ' '));
         }
 
-        public static void Save()
+        static void Save()
         {
             var lines = new List<string>();
             foreach (var pair in Values)
@@ -110,7 +110,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         A,
         Q,
         Escape
@@ -138,7 +137,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> keysThisFrame = new HashSet<KeyCode>();
 
         public static bool touchHeld;
-        public static Vector2 touchPosition;
         public static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
 
         public static int touchCount { get { return touches.Count; } }
@@ -164,7 +162,7 @@ namespace UnityEngine
             if (touchHeld || touchWasDown)
             {
                 TouchPhase phase = !touchHeld ? TouchPhase.Ended : touchWasDown ? TouchPhase.Stationary : TouchPhase.Began;
-                touches.Add(new Touch { position = touchPosition, phase = phase });
+                touches.Add(new Touch { phase = phase });
             }
             touchWasDown = touchHeld;
             keysLastFrame.Clear();
@@ -223,11 +221,8 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        public static AndroidActivityIndicatorStyle activityIndicatorStyle = AndroidActivityIndicatorStyle.DontShow;
-
         public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style)
         {
-            activityIndicatorStyle = style;
         }
 
         public static void StopActivityIndicator()

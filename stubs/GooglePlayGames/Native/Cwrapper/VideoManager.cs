@@ -12,7 +12,6 @@ namespace GooglePlayGames.Native.Cwrapper
         {
             public bool Camera;
             public bool Mic;
-            public bool WriteStorage;
         }
 
         sealed class Response
@@ -28,10 +27,9 @@ namespace GooglePlayGames.Native.Cwrapper
         /// Makes a capture-capabilities response as the native library does when it answers, and
         /// returns its handle. Disposing the response frees it and its capabilities.
         /// </summary>
-        public static IntPtr MakeCaptureCapabilitiesResponse(CommonErrorStatus.ResponseStatus status,
-            bool camera, bool mic, bool writeStorage)
+        public static IntPtr MakeCaptureCapabilitiesResponse(CommonErrorStatus.ResponseStatus status, bool camera, bool mic)
         {
-            Capabilities capabilities = new Capabilities { Camera = camera, Mic = mic, WriteStorage = writeStorage };
+            Capabilities capabilities = new Capabilities { Camera = camera, Mic = mic };
             Response response = new Response { Status = status, CapabilitiesPtr = Add(capabilities) };
             return Add(response);
         }
@@ -59,12 +57,11 @@ namespace GooglePlayGames.Native.Cwrapper
             return Get<Response>(self.Handle).CapabilitiesPtr;
         }
 
-        internal static void ReadCapabilities(IntPtr handle, out bool camera, out bool mic, out bool writeStorage)
+        internal static void ReadCapabilities(IntPtr handle, out bool camera, out bool mic)
         {
             Capabilities capabilities = Get<Capabilities>(handle);
             camera = capabilities.Camera;
             mic = capabilities.Mic;
-            writeStorage = capabilities.WriteStorage;
         }
 
         static IntPtr Add(object entry)

@@ -8,13 +8,11 @@ namespace GooglePlayGames.Native.PInvoke
     {
         readonly bool camera;
         readonly bool mic;
-        readonly bool writeStorage;
 
-        NativeVideoCapabilities(bool camera, bool mic, bool writeStorage)
+        NativeVideoCapabilities(bool camera, bool mic)
         {
             this.camera = camera;
             this.mic = mic;
-            this.writeStorage = writeStorage;
         }
 
         public bool IsCameraSupported()
@@ -27,20 +25,15 @@ namespace GooglePlayGames.Native.PInvoke
             return mic;
         }
 
-        public bool IsWriteStorageSupported()
-        {
-            return writeStorage;
-        }
-
         public static NativeVideoCapabilities FromPointer(IntPtr pointer)
         {
             if (pointer.Equals(IntPtr.Zero))
             {
                 return null;
             }
-            bool camera, mic, writeStorage;
-            VideoManager.ReadCapabilities(pointer, out camera, out mic, out writeStorage);
-            return new NativeVideoCapabilities(camera, mic, writeStorage);
+            bool camera, mic;
+            VideoManager.ReadCapabilities(pointer, out camera, out mic);
+            return new NativeVideoCapabilities(camera, mic);
         }
     }
 }
