@@ -146,10 +146,12 @@ public class Obstacle : MonoBehaviour {
 
     void removeInnerCircle() {
         // Unparenting before deactivating keeps the pooled inner circle from staying attached to
-        // this obstacle when it is reused.
+        // this obstacle when it is reused. Dropping the reference keeps later frames of a fade
+        // from taking back the circle once another obstacle has it.
         if (extraPoints && innerCircle != null) {
             innerCircle.transform.SetParent(null);
             innerCircle.SetActive(false);
+            innerCircle = null;
         }
     }
 
@@ -442,10 +444,8 @@ public class Obstacle : MonoBehaviour {
         }
         else {
             alpha = 1f;
-
+            GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
         }
-
-        GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
 
         if (!isSuperBlack) {
             if (!circlePath) {

@@ -30,7 +30,8 @@ public class SlowMotionPickup : PickupBehavior
     private void RemoveEffect()
     {
         Player player = GameObject.Find("Player").GetComponent<Player>();
-        player.thunderbolt = 1.0f;
+        ThunderboltEffect thunderboltEffect = player.GetComponent<ThunderboltEffect>();
+        player.thunderbolt = thunderboltEffect && thunderboltEffect.enabled ? 1.75f : 1.0f;
         slowMotionSpeed = 1.0f;
         
         Time.timeScale = slowMotionSpeed;

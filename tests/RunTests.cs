@@ -150,6 +150,31 @@ public class RunTests : GameTest
         }
         Assert.NotNull(bonus);
         Assert.Contains(PoolManager.pointsTextPool.objects, o => o.activeSelf && o.GetComponent<TextMeshProUGUI>().text == "+" + bonus.points);
+
+        // A bonus circle that fades out gives its inner circle back at once, and leaves it to the obstacle that takes it next.
+        Vector3 away = new Vector3(25f, 25f, 0f);
+        Obstacle fading = SpawnAtPlayer(offset: away);
+        while (!Get<bool>(fading, "extraPoints"))
+        {
+            fading.init();
+            fading = SpawnAtPlayer(offset: away);
+        }
+        GameObject circle = Get<GameObject>(fading, "innerCircle");
+        fading.suckedIn = true;
+        Engine.RunFrame();
+        Assert.False(circle.activeSelf);
+        Obstacle next = SpawnAtPlayer(offset: away);
+        while (Get<GameObject>(next, "innerCircle") != circle)
+        {
+            if (!Get<bool>(next, "extraPoints"))
+            {
+                next.init();
+            }
+            next = SpawnAtPlayer(offset: away);
+        }
+        Engine.RunFrame();
+        Assert.True(fading.gameObject.activeSelf && circle.activeSelf);
+        Assert.Equal(next.transform, circle.transform.parent);
     }
 
     /// <summary>A black obstacle, aged past its first half second far off, that the player then meets (from above if under > 0).</summary>
