@@ -85,13 +85,13 @@ public class Obstacle : MonoBehaviour {
         }
 
         sprite = gameObject.GetComponent<SpriteRenderer>();
-        EventManager.Instance.AddListener<GameEventType.FinishedComboEvent>(new EventManager.EventDelegate<GameEventType.FinishedComboEvent>(OnFinishedCombo));
-        EventManager.Instance.AddListener<GameEventType.JumpStarted>(new EventManager.EventDelegate<GameEventType.JumpStarted>(OnJumpStarted));
-        EventManager.Instance.AddListener<GameEventType.ShieldStatusChanged>(new EventManager.EventDelegate<GameEventType.ShieldStatusChanged>(OnShieldChanged));
-        EventManager.Instance.AddListener<GameEventType.PowerupCollectedEvent>(new EventManager.EventDelegate<GameEventType.PowerupCollectedEvent>(OnPowerupCollected));
-        EventManager.Instance.AddListener<GameEventType.ScoreIncreasedEvent>(new EventManager.EventDelegate<GameEventType.ScoreIncreasedEvent>(OnScoreIncreased));
-        EventManager.Instance.AddListener<GameEventType.EarnedExtraLife>(new EventManager.EventDelegate<GameEventType.EarnedExtraLife>(OnEarnedExtraLife));
-        EventManager.Instance.AddListener<GameEventType.PlayerDiedEvent>(new EventManager.EventDelegate<GameEventType.PlayerDiedEvent>(OnPlayerDied));
+        EventManager.Instance.AddListener<GameEventType.FinishedComboEvent>(OnFinishedCombo);
+        EventManager.Instance.AddListener<GameEventType.JumpStarted>(OnJumpStarted);
+        EventManager.Instance.AddListener<GameEventType.ShieldStatusChanged>(OnShieldChanged);
+        EventManager.Instance.AddListener<GameEventType.PowerupCollectedEvent>(OnPowerupCollected);
+        EventManager.Instance.AddListener<GameEventType.ScoreIncreasedEvent>(OnScoreIncreased);
+        EventManager.Instance.AddListener<GameEventType.EarnedExtraLife>(OnEarnedExtraLife);
+        EventManager.Instance.AddListener<GameEventType.PlayerDiedEvent>(OnPlayerDied);
 
         velocityBeforePlayerDied = Vector3.zero;
 
