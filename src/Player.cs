@@ -355,7 +355,7 @@ public class Player : MonoBehaviour
             Debug.Log("dropped from blast");
 		}
 
-		transform.rotation = Quaternion.Euler(new UnityEngine.Vector3(0, 0, -playerAngle));
+		transform.rotation = Quaternion.Euler(new Vector3(0, 0, -playerAngle));
 
 		if (transform.localScale.x != targetScale2)
 			transform.localScale = new Vector3(targetScale2, targetScale2);
@@ -596,7 +596,7 @@ public class Player : MonoBehaviour
 		EventManager.Instance.TriggerEvent(new GameEventType.HitObstacleEvent(true, false));
 	}
 
-	private bool collidedOnBottomHalf(UnityEngine.Vector3 pos)
+	private bool collidedOnBottomHalf(Vector3 pos)
 	{
 		Vector3 diffVector = (this.transform.position - pos).normalized;
 		Vector3 normVector = -1 * transform.position.normalized;
@@ -949,8 +949,8 @@ public class Player : MonoBehaviour
             playerAngle += 360.0f;
         }
 
-        float x = Mathf.Sin(playerAngle * .0174532925f) * (radius); /// reads as x = sin(angle in 360*) * (scale radius)
-        float y = Mathf.Cos(playerAngle * .0174532925f) * (radius);
+        float x = Mathf.Sin(playerAngle * Mathf.Deg2Rad) * (radius); /// reads as x = sin(angle in 360*) * (scale radius)
+        float y = Mathf.Cos(playerAngle * Mathf.Deg2Rad) * (radius);
 
         playerDistance = radius;
 
@@ -968,13 +968,13 @@ public class Player : MonoBehaviour
         if (firstUpdate)
         {
             firstUpdate = false;
-            transform.position = new UnityEngine.Vector3(x, y, 0);
+            transform.position = new Vector3(x, y, 0);
         }
         else
         {
-            transform.position = new UnityEngine.Vector3(x, y, 0);
+            transform.position = new Vector3(x, y, 0);
         }
 
-        actualPlayerPos = new UnityEngine.Vector2(x, y);
+        actualPlayerPos = new Vector2(x, y);
     }
 }
