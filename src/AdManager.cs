@@ -351,8 +351,8 @@ public class AdManager : MonoBehaviour
 		// value is saved in written in Utility.playerDied but with data from last run
 		float playTimeMinutes = playTimeSeconds / 60.0f;
 		if (forRewardVideo)
-			return playTimeMinutes > 3;
-		return playTimeMinutes > 5;
+			return playTimeMinutes > TOTAL_MINUTES_BEFORE_OPT_IN_FRESH_INSTALL;
+		return playTimeMinutes > TOTAL_MINUTES_BEFORE_ADS_FRESH_INSTALL;
 	}
 
 	bool isPlayerScoreGoodEnough()

@@ -3,7 +3,7 @@ using UnityEngine;
 public class Bokeh : MonoBehaviour {
     SpriteRenderer sprite;
     float tempAlpha;
-    float alpha = 0.03f;
+    float alpha = MIN_ALPHA;
     const float MAX_ALPHA = 0.075f;
     const float MIN_ALPHA = 0.03f;
     float speed;

@@ -51,7 +51,7 @@ public class MarioMushroom : PickupBehavior
         alpha = 1.0f;
 
         player.mushroomActive = true;
-        pauseTime = 6.0f;
+        pauseTime = TIME_BEFORE_SHRINK;
 
         TrailRenderer tr = player.gameObject.GetComponent<TrailRenderer>();
         tr.startWidth = 1.0f;
@@ -68,7 +68,7 @@ public class MarioMushroom : PickupBehavior
         player.spikes.SetActive(false);
         player.mushroomActive = false;
 
-        player.targetScale2 = 1.0f;
+        player.targetScale2 = Player.NORMAL_SCALE;
         if(player.playerCollider.radius > 0.5f)
         {
             player.playerCollider.radius = 0.5f;

@@ -182,10 +182,10 @@ public class Obstacle : MonoBehaviour {
             int earnedPoints = 0;
             
             if (isSuperBlack) {
-                earnedPoints = 1;
+                earnedPoints = Player.SUPER_BLACK_POINTS;
             }
             else {
-                earnedPoints = 1;
+                earnedPoints = Player.WHITE_POINTS;
                 if (extraPoints) {
                     earnedPoints = 5;
                 }
