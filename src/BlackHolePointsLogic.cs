@@ -76,10 +76,8 @@ public class BlackHolePointsLogic : MonoBehaviour {
         if (alpha > 0) {
             if (isLarger == true) {
                 float newScale = 0;
-                float sinVal = 0;
                 if (paused == false) {
-                    sinVal = Mathf.Sin(dt);
-                    newScale = sinVal * NORMAL_SCALE * extraScale;
+                    newScale = Mathf.Sin(dt) * NORMAL_SCALE * extraScale;
                     transform.localScale = new Vector3(newScale, newScale, 1);
                     dt += SCALE_SPEED * Time.deltaTime * 60f;
                 }

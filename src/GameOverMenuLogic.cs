@@ -229,7 +229,7 @@ public class GameOverMenuLogic : MonoBehaviour
 
         // Wider screens are shrunk. A 3:4 tablet (0.75) gets scale 0.8, while a 9:16 phone
         // (0.5625) keeps 1.
-        float ratio = (float)Screen.width / (float)Screen.height;
+        float ratio = (float)Screen.width / Screen.height;
         GameOverPanelYScale = 1f;
         if (ratio > 0.7f)
         {

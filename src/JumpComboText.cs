@@ -83,13 +83,10 @@ public class JumpComboText : MonoBehaviour {
 	void Update ()
 	{
         float scale = 0f;
-        float val = 0f;
 
 		if (!paused)
 		{
-			val = Mathf.Sin(dt);
-
-			scale = val * NORMAL_SCALE;
+			scale = Mathf.Sin(dt) * NORMAL_SCALE;
 
 			transform.localScale = new Vector3(scale, scale, 1f);
 

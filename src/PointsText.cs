@@ -18,7 +18,7 @@ public class PointsText : MonoBehaviour
 
     public void initWithPoints(int points, Vector3 pos, bool extraPoints)
 	{
-		if (!PointsText.worldCanvas)
+		if (!worldCanvas)
 		{
 			worldCanvas = GameObject.Find("WorldSpaceCanvas");
 		}
@@ -60,12 +60,10 @@ public class PointsText : MonoBehaviour
             if (isLarger)
             {
 				float newScale = 0.0f;
-				float unsin = 0.0f;
 
 				if (!paused)
 				{
-					unsin = Mathf.Sin(dt);
-					newScale = unsin * NORMAL_SCALE;
+					newScale = Mathf.Sin(dt) * NORMAL_SCALE;
 					transform.localScale = new Vector3(newScale, newScale, 1);				
 					dt += SCALE_SPEED * Time.deltaTime * 60;
 				}
