@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class AnimatedRotationButton : MonoBehaviour {
     public float rotationOffset;
-    private float num;
+    private float phase;
     public float rotationAmmount = 10;
     public float rotateSpeed = 0.1f;
     public bool fullRotation = false;
@@ -15,9 +15,9 @@ public class AnimatedRotationButton : MonoBehaviour {
             transform.Rotate(new Vector3(0, 0, -rotateSpeed));
         }
         else {
-            float rotationAdj = Mathf.Sin(num);
+            float rotationAdj = Mathf.Sin(phase);
             transform.localRotation = Quaternion.Euler(0,0, rotationAdj * rotationAmmount + rotationOffset);
-            num += rotateSpeed;
+            phase += rotateSpeed;
         }
 	}
 }

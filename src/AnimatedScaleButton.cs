@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class AnimatedScaleButton : MonoBehaviour {
-    private float num;
+    private float phase;
     public float scaleAmmount = 0.05f;
     public float scaleSpeed = 0.125f;
     public bool flipY = false;
@@ -11,12 +11,12 @@ public class AnimatedScaleButton : MonoBehaviour {
 	}
 	
 	void Update () {
-        float scaleAdj = Mathf.Sin(num) * scaleAmmount;
+        float scaleAdj = Mathf.Sin(phase) * scaleAmmount;
         float flipAmmount = 1f;
         if (flipY == true) {
             flipAmmount = -1f;
         }
 		transform.localScale = new Vector3(normalScale + scaleAdj, (normalScale + scaleAdj) * flipAmmount, 1);
-        num += scaleSpeed;
+        phase += scaleSpeed;
 	}
 }

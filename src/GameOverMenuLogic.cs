@@ -29,7 +29,7 @@ public class GameOverMenuLogic : MonoBehaviour
     /// Static, so every instance shares it. calculateStats clears it before refilling, and the fill
     /// order sets the on-screen order of the rows.
     /// </summary>
-    static List<GameObject> list = new List<GameObject>(4);
+    static List<GameObject> shownStats = new List<GameObject>(4);
 
 	private bool pauseInput = false;
 
@@ -172,7 +172,7 @@ public class GameOverMenuLogic : MonoBehaviour
     private void calculateStats()
     {
         numStats = 0;
-        list.Clear();
+        shownStats.Clear();
 
 		HighScoreStat.SetActive (false);
 		HighLeapStat.SetActive (false);
@@ -182,31 +182,31 @@ public class GameOverMenuLogic : MonoBehaviour
         if (player.achievedHighScore())
         {
             HighScoreStat.SetActive(true);
-            list.Add(HighScoreStat);
+            shownStats.Add(HighScoreStat);
         }
 		
         if (player.achievedHighestLeap())
         {
             HighLeapStat.SetActive(true);
             highDistanceText.text = player.getHighestDistanceAllTime().ToString();
-            list.Add(HighLeapStat);
+            shownStats.Add(HighLeapStat);
         }
 
 		if (player.achievedHighestMultiplier())
 		{
 			MultiplierStat.SetActive(true);
 			multiplierText.text = "x" + player.getHighestMultiplierAllTime().ToString();
-			list.Add(MultiplierStat);
+			shownStats.Add(MultiplierStat);
 		}
 
 		if ( SocialManager.newAchievement )
 		{
 			AchievementStat.SetActive(true);
-			list.Add (AchievementStat);
+			shownStats.Add (AchievementStat);
 		}
 		
 
-        numStats = list.Count;
+        numStats = shownStats.Count;
 
         if (numStats > 0)
         {
@@ -216,7 +216,7 @@ public class GameOverMenuLogic : MonoBehaviour
             // the rows sit at y = -25, -100 and -175.
             rt.sizeDelta = new Vector2(0, 100 + (75 * (numStats -1 )) );
             float y = -25;
-            foreach (GameObject g in list)
+            foreach (GameObject g in shownStats)
             {
                 g.GetComponent<RectTransform>().anchoredPosition = new Vector2(0,y);
                 y -= 75;

@@ -21,7 +21,7 @@ public class HandFeetLogic : MonoBehaviour
     /// <summary>
     /// Static, so every foot instance reads and eases the same smoothed tilt value.
     /// </summary>
-    static float angle2 = 0;
+    static float smoothedTilt = 0;
 
     // Update is called once per frame
     void Update() 
@@ -54,17 +54,17 @@ public class HandFeetLogic : MonoBehaviour
 
             // Eases 10% of the remaining gap per frame, e.g. from 0 toward 50 it reaches 5, then
             // 9.5, then 13.55.
-            angle2 += (ExtensionMethods.convertToRange(velocityAngle, 0f, 1.75f, 0f, 50f) - angle2) * 0.1f;
+            smoothedTilt += (ExtensionMethods.convertToRange(velocityAngle, 0f, 1.75f, 0f, 50f) - smoothedTilt) * 0.1f;
 
             // A foot on the left (negative x) and one on the right tilt opposite ways; the right
             // one gets 1.33 times the velocity tilt.
             if (neutralPos.x < 0f)
             {
-                transform.RotateAround(cent, transform.forward, angle - angle2);
+                transform.RotateAround(cent, transform.forward, angle - smoothedTilt);
             }
             else
             {
-                transform.RotateAround(cent, transform.forward, -angle - angle2 * 1.33f);
+                transform.RotateAround(cent, transform.forward, -angle - smoothedTilt * 1.33f);
             }
         }
         else

@@ -5,7 +5,7 @@ public class InnerCircleRedLogic : MonoBehaviour
     float timeLeft = 0f;
     public GameObject InnerCircle;
     float alpha;
-    float a;
+    float pulsePhase;
 
     SpriteRenderer sprite;
 
@@ -23,7 +23,7 @@ public class InnerCircleRedLogic : MonoBehaviour
 
     void OnSpikeAlert(GameEventType.SpawnSpikesAlert e)
     {
-        a = 0f;
+        pulsePhase = 0f;
         alpha = 0f;
         // Keeps pulsing for 0.75 seconds after the spikes are due.
         timeLeft = e.timeUntilSpawn + 0.75f; // some padding
@@ -40,14 +40,14 @@ public class InnerCircleRedLogic : MonoBehaviour
 
         if (timeLeft > 0f)
         {
-            // Sine of a in radians, mapped to an alpha from 0 to 1. With a growing 10 per second,
-            // one pulse lasts about 0.63 seconds.
-            alpha = ExtensionMethods.convertToRange(Mathf.Sin(a), -1f, 1f, 0f, 1f);
+            // Sine of pulsePhase in radians, mapped to an alpha from 0 to 1. With pulsePhase growing
+            // 10 per second, one pulse lasts about 0.63 seconds.
+            alpha = ExtensionMethods.convertToRange(Mathf.Sin(pulsePhase), -1f, 1f, 0f, 1f);
 
-            a += Time.deltaTime * 10f;
+            pulsePhase += Time.deltaTime * 10f;
 
-            if (a > 360f)
-                a -= 360f;
+            if (pulsePhase > 360f)
+                pulsePhase -= 360f;
 
             sprite.color = new Color(1f, 1f, 1f, alpha);
         }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class MarioMushroom : PickupBehavior 
 {
     private float scale;
-    private float s;
+    private float scaleAngle;
 
     private const float TIME_BEFORE_SHRINK = 6.0f;
     private const float MAX_SHIELD_SCALE = 1.4f;
@@ -35,7 +35,7 @@ public class MarioMushroom : PickupBehavior
         enabled = true;
 
         scale = 0.0f;
-        s = 0.0f;
+        scaleAngle = 0.0f;
 
         player.playerOutline.SetActive(false);
 
@@ -90,7 +90,7 @@ public class MarioMushroom : PickupBehavior
 
     void Update ()
     {   
-        scale = Mathf.Sin(Mathf.Deg2Rad * s);
+        scale = Mathf.Sin(Mathf.Deg2Rad * scaleAngle);
         float endVal = LARGE_SCALE;
         float startVal = 1.0f;
 
@@ -137,7 +137,7 @@ public class MarioMushroom : PickupBehavior
         }
                 
        
-       if(s > 120.0f && pauseTime > 0.0f)
+       if(scaleAngle > 120.0f && pauseTime > 0.0f)
        {
             pauseTime -= Time.unscaledDeltaTime;
 
@@ -155,12 +155,12 @@ public class MarioMushroom : PickupBehavior
             {
                 delta = 2.0f;
             }
-            s += delta * Time.deltaTime * 60.0f;
+            scaleAngle += delta * Time.deltaTime * 60.0f;
        }
        
         player.targetScale2 = scale;
 
-       if(s >= 170.0f && player.playerCollider.radius > 0.6)
+       if(scaleAngle >= 170.0f && player.playerCollider.radius > 0.6)
        {
             player.playerCollider.radius = 0.5f;
        }
@@ -169,9 +169,9 @@ public class MarioMushroom : PickupBehavior
             player.playerCollider.radius = 0.6f;
        }
 
-       if(s >= 180.0f)
+       if(scaleAngle >= 180.0f)
        {
-            s = 180.0f;
+            scaleAngle = 180.0f;
             RemoveEffect();
        }
     }

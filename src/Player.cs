@@ -514,14 +514,14 @@ public class Player : MonoBehaviour
 		outlineSpinner.SetActive(false);
 
 
-		GameObject e = null;
-		if (PoolManager.spriteExplosionPool.TryGetNextObject(transform.position, Quaternion.identity, out e, false))
+		GameObject spriteExplosion = null;
+		if (PoolManager.spriteExplosionPool.TryGetNextObject(transform.position, Quaternion.identity, out spriteExplosion, false))
 		{
-			if (e != null)
+			if (spriteExplosion != null)
 			{
-				e.transform.position = transform.position;
-				e.GetComponent<ExplosionSprite>().setScale(this.transform.localScale.x * bounciness);
-				e.GetComponent<ExplosionSprite>().setColor(new Color(1, 1, 1, 1));
+				spriteExplosion.transform.position = transform.position;
+				spriteExplosion.GetComponent<ExplosionSprite>().setScale(this.transform.localScale.x * bounciness);
+				spriteExplosion.GetComponent<ExplosionSprite>().setColor(new Color(1, 1, 1, 1));
 			}
 		}
 
@@ -924,12 +924,12 @@ public class Player : MonoBehaviour
         float posibleCircumference = 2 * Mathf.PI * radius;
 
 		float nextCircumference = 2 * Mathf.PI * circlePath.getRadius();
-		float ratio2 = posibleCircumference/nextCircumference;
-		actualPlayerVel = playerAngleVel * (1.0f / ratio2) * (Time.deltaTime * 60) * thunderbolt;
+		float circumferenceRatio = posibleCircumference/nextCircumference;
+		actualPlayerVel = playerAngleVel * (1.0f / circumferenceRatio) * (Time.deltaTime * 60) * thunderbolt;
 		if(!reverseDirection)
-			playerAngle += playerAngleVel * (1.0f / ratio2) * (Time.deltaTime * 60) * thunderbolt;
+			playerAngle += playerAngleVel * (1.0f / circumferenceRatio) * (Time.deltaTime * 60) * thunderbolt;
 		else
-			playerAngle -= playerAngleVel * (1.0f / ratio2) * (Time.deltaTime * 60) * thunderbolt;
+			playerAngle -= playerAngleVel * (1.0f / circumferenceRatio) * (Time.deltaTime * 60) * thunderbolt;
         if (playerAngle > 360)
         {
             playerAngle -= 360.0f;
