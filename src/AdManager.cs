@@ -171,7 +171,7 @@ public class AdManager : MonoBehaviour
 
 	void cookNoodles()
 	{
-		// 4c: Register callbacks for creative events
+		// Register callbacks for creative events
 		NoodleNewsClient.OnWillShowCreative += delegate (bool shouldMuteAudio) {
 			if (shouldMuteAudio)
 			{
@@ -179,7 +179,7 @@ public class AdManager : MonoBehaviour
 			}
 		};
 
-		// 4d: The OnDidDismissCreative callback informs the app that the user has dismissed the creative, so that your app
+		// The OnDidDismissCreative callback informs the app that the user has dismissed the creative, so that your app
 		// can proceed as needed.
 		NoodleNewsClient.OnDidDismissCreative += delegate (bool positiveActionTaken) {
 			// Note: positiveActionTaken specifies whether the user tapped the primary CTA in the creative, which is commonly
@@ -191,7 +191,7 @@ public class AdManager : MonoBehaviour
 			int supportResponseId = -1;
 			do
 			{
-				// 4e: Query systems for support responses (like download builds of other studio's games) to offer a cross-promotion
+				// Query systems for support responses (like download builds of other studio's games) to offer a cross-promotion
 				// to players without their necessarily leaving the app.
 				supportResponseId = NoodleNewsClient.GetSupportResponseId();
 				if (supportResponseId >= 0)
@@ -208,7 +208,7 @@ public class AdManager : MonoBehaviour
 							}
 						}
 					}
-					// 4f: Acknowledge the support response to remove it.
+					// Acknowledge the support response to remove it.
 					NoodleNewsClient.AcknowledgeSupportResponse(supportResponseId);
 				}
 			} while (supportResponseId >= 0);
